@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using NDesk.Options;
+using Mono.Options;
 
 namespace DORRINIA.NOC.JobQueueStatusEvaluator {
     internal sealed class ProgramArguments {

@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Collections.Generic;
 
 using DORRINIA.Core.Comparisons;
+using DORRINIA.LP.Logging;
 
 namespace DORRINIA.Core.Reflection {
 	/// <summary>

@@ -12,7 +12,7 @@ namespace DORRINIA.LP.Collections
     /// List whose members each take the shared reader/writer lock for the length of one call only.
     /// Sequences such as a Count check followed by an indexer access are not atomic together.
     /// </summary>
-    public class ThreadSafeList<T> : IList<T>, IReadOnlyList<T>
+    public class ThreadSafeList<T> : IList<T>, DORRINIA.Core.Collections.IReadOnlyList<T>
     {
         #region Fields
         private List<T> m_inner;

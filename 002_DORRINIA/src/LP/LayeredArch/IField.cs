@@ -4,7 +4,7 @@ namespace DORRINIA.LP.LayeredArch
     /// Defines a constant field.
     /// </summary>
     /// <typeparam name="T">The type of the object held by the field.</typeparam>
-    public interface IField<T> : IReadOnlyField<T>
+    public interface IField<T> : IReadOnlyField<T>, IField
     {
         #region Instance Members
         /// <summary>

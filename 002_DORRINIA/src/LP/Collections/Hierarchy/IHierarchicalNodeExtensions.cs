@@ -11,7 +11,7 @@ namespace DORRINIA.LP.Collections.Hierarchy {
 		/// </summary>
 		public static IEnumerable<T> TraversePostOrder<T>( this T node )
 			where T : IHierarchicalNode<T> {
-			var traverser = new HierarchicalNodePostOrderTraverser<T>();
+			IHierarchicalNodeTraverser<T> traverser = new HierarchicalNodePostOrderTraverser<T>();
 			return traverser.Traverse( node );
 		}
 	}

@@ -11,6 +11,12 @@ namespace DORRINIA.LP.LayeredArch.Data {
 	}
 
 	/// <summary>
+	/// The last link of the chain: it walks one result set.
+	/// </summary>
+	public interface IResultEnumerator<T1> : IEnumerator<T1> {
+	}
+
+	/// <summary>
 	/// The two-set link; its NextResult is the single-type enumerator for the last set.
 	/// </summary>
 	public interface IResultEnumerator<T1, T2> : IEnumerator<T1> {

@@ -62,7 +62,7 @@ namespace DORRINIA.LP.LayeredArch.Data
 				AssemblyName assemblyName = new AssemblyName( "DORRINIA.LP.LayeredArch.Data.InterfaceBinder" );
 				// Each call defines a new dynamic assembly; the Lazy wrapper below keeps this to
 				// one call per T.
-				AssemblyBuilder assemblyBuilder = AppDomain.CurrentDomain.DefineDynamicAssembly( assemblyName, AssemblyBuilderAccess.Run );
+				AssemblyBuilder assemblyBuilder = AssemblyBuilder.DefineDynamicAssembly( assemblyName, AssemblyBuilderAccess.Run );
 				ModuleBuilder moduleBuilder = assemblyBuilder.DefineDynamicModule( "DynamicModule" );
 				TypeBuilder typeBuilder = moduleBuilder.DefineType( "DynamicType", TypeAttributes.Sealed | TypeAttributes.Serializable, typeof( object ), new Type[] { interfaceType } );
 

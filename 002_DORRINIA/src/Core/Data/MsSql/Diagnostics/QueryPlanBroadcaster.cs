@@ -1,5 +1,4 @@
 using System;
-using DORRINIA.LP.Diagnostics.Extensibility;
 
 namespace DORRINIA.Core.Data.MsSql.Diagnostics {
     public sealed class QueryPlanBroadcaster : IQueryPlanNotifier, IQueryPlanPublisher {

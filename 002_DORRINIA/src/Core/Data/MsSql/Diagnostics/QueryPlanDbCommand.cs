@@ -107,7 +107,7 @@ namespace DORRINIA.Core.Data.MsSql.Diagnostics
                 {
                     // The callback copies output parameter values back into the caller's command
                     // once the reader allows it.
-                    using( var queryPlanReader = new QueryPlanDataReader( reader, m_publisher, () => SynchronizeOutputParameters( cmd, m_inner ) ) )
+                    using( IDataReader queryPlanReader = new QueryPlanDataReader( reader, m_publisher, () => SynchronizeOutputParameters( cmd, m_inner ) ) )
                     {
                         do
                         {
@@ -145,7 +145,7 @@ namespace DORRINIA.Core.Data.MsSql.Diagnostics
             {
                 using( var reader = cmd.ExecuteReader( CommandBehavior ) )
                 {
-                    using( var queryPlanReader = new QueryPlanDataReader( reader, m_publisher, () => SynchronizeOutputParameters( cmd, m_inner ) ) )
+                    using( IDataReader queryPlanReader = new QueryPlanDataReader( reader, m_publisher, () => SynchronizeOutputParameters( cmd, m_inner ) ) )
                     {
                         // Only the first column of the first row counts, as with ADO.NET
                         // ExecuteScalar; no rows gives null, not DBNull.

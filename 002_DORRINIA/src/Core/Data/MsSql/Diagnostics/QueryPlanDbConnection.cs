@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using DORRINIA.LP.Diagnostics.Extensibility;
 
 namespace DORRINIA.Core.Data.MsSql.Diagnostics {
     /// <summary>

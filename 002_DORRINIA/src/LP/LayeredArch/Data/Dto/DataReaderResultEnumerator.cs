@@ -3,7 +3,6 @@ using System.Data;
 using System.Collections;
 using System.Collections.Generic;
 
-using DORRINIA.LP.LayeredArch.Data.Dto.Utilities;
 
 using dcr = DORRINIA.Core.Runtime;
 namespace DORRINIA.LP.LayeredArch.Data.Dto {

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using DORRINIA.Core.Data;
-using DORRINIA.Core.System;
 
 namespace DORRINIA.LP.LayeredArch.Data.MsSql {
 

@@ -2,9 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
 
 namespace DORRINIA.LP.LayeredArch.Data.MsSql.Extensions {
+	using System.Data.SqlClient;
+
 	/// <summary>
 	/// Wraps a SqlParameterCollection so callers see MsSqlDbDataParameter objects. The inner
 	/// collection only ever receives the unwrapped SqlParameter.

@@ -1,8 +1,9 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
 
 namespace DORRINIA.LP.LayeredArch.Data.MsSql.Extensions {
+	using System.Data.SqlClient;
+
 	/// <summary>
 	/// Encapsulates a specialized <see cref="IDbCommand"/> that is specific
 	/// to Microsoft SQL Server databases.

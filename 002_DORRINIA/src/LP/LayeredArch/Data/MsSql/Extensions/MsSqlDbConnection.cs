@@ -1,9 +1,10 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
 
 
 namespace DORRINIA.LP.LayeredArch.Data.MsSql.Extensions {
+	using System.Data.SqlClient;
+
 	internal sealed class MsSqlDbConnection : IDbConnection {
 		private readonly SqlConnection m_inner;
 

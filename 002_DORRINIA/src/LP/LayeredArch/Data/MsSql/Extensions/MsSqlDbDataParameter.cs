@@ -1,10 +1,11 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
 using System.Reflection;
 using DORRINIA.LP.Logging;
 
 namespace DORRINIA.LP.LayeredArch.Data.MsSql.Extensions {
+	using System.Data.SqlClient;
+
 	/// <summary>
 	/// This class wraps a sql server parameter and sets up table valued parameters
 	/// </summary>
