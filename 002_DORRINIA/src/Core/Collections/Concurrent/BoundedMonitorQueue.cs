@@ -184,6 +184,7 @@ namespace DORRINIA.Core.Collections.Concurrent {
 			Monitor.Enter( m_queue );
 			try {
 				m_queue.Clear();
+				Monitor.PulseAll( m_queue );
 			} finally {
 				Monitor.Exit( m_queue );
 			}
