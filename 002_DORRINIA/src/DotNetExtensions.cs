@@ -1168,22 +1168,19 @@ namespace DORRINIA {
 		/// <typeparam name="T">The type of the elements contained in the enumerable.</typeparam>
 		/// <param name="items">The enumerable whose elements should be enumerated.</param>
 		/// <param name="count">The value to compare the count of the elements to.</param>
-		/// <returns>True if the count is greater than or equal to the provided value; false if the count is <c>0</c> or less than the provided value.</returns>
+		/// <returns>True if the count is greater than or equal to the provided value; false if the count is less than the provided value.</returns>
 		public static bool CountIsGreaterThanOrEqualTo<T>(
 			this IEnumerable<T> items,
 			int count
 		) {
-			// Zero is covered by the loop only if the sequence has an item. An empty sequence with
-			// count 0 reaches the final return false.
-			if( count < 0 ) {
+			// Every sequence, an empty one too, has at least zero items.
+			if( count <= 0 ) {
 				return true;
 			}
 
 			var index = 0;
 			foreach( var item in items ) {
 				index++;
-				// With count 0, the first item already satisfies the test because the tally is 1
-				// by then.
 				if( index >= count ) {
 					return true;
 				}
@@ -1199,15 +1196,15 @@ namespace DORRINIA {
 		/// <param name="items">The enumerable whose elements should be enumerated.</param>
 		/// <param name="count">The value to compare the count of the elements to.</param>
 		/// <param name="predicate">The function to test each source element for a condition.</param>
-		/// <returns>True if the count is greater than or equal to the provided value; false if the count is <c>0</c> or less than the provided value.</returns>
+		/// <returns>True if the count is greater than or equal to the provided value; false if the count is less than the provided value.</returns>
 		public static bool CountIsGreaterThanOrEqualTo<T>(
 			this IEnumerable<T> items,
 			int count,
 			Predicate<T> predicate
 		) {
-			// The count is checked before the predicate, so a negative count returns true even
-			// when predicate is null.
-			if (count < 0) {
+			// The count is checked before the predicate, so a count of zero or less returns true
+			// even when predicate is null.
+			if (count <= 0) {
 				return true;
 			}
 			if (predicate == null) {
@@ -1344,13 +1341,14 @@ namespace DORRINIA {
 			}
 
 			var stringBuilder = new StringBuilder();
+			var itemCount = 0;
 			foreach( var item in items ) {
-				// A separator is added before every item except the first. When formatted items
-				// are empty strings, the builder stays empty, so their separators are skipped too.
-				// For example, items "", "", "a" with "," give "a".
-				if( stringBuilder.Length > 0 ) {
+				// A separator is added before every item except the first, even when items are
+				// empty strings. For example, items "", "", "a" with "," give ",,a".
+				if( itemCount > 0 ) {
 					stringBuilder.Append( seperator );
 				}
+				itemCount++;
 
 				var itemText = formatter( item );
 				stringBuilder.Append( itemText );

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 using System.Reflection;
 
@@ -47,23 +48,24 @@ namespace DORRINIA.Core.Reflection {
 
 				// If it's an array, then it has an element type...
 
-				// For multi-dimensional arrays, we will render '[]' more than once
-				// so both names begin to match
+				// For nested arrays like int[][], each level is rendered with its own rank, so a
+				// rank-2 array int[,] becomes [,]. The innermost level is written first, as
+				// in the runtime's own names.
 
 				Type elementType = type;
-				int arrayDimensions = 0;
+				var ranks = new List<int>();
 
-				// For nested arrays like int[][], each [] is counted. A rank-2 array int[,] also
-				// becomes [], so rank is not kept.
 				while( elementType.IsArray ) {
+					ranks.Add( elementType.GetArrayRank() );
 					elementType = elementType.GetElementType();
-					arrayDimensions++;
 				}
 
 				AppendTypeName( elementType, sb );
 
-				for( int i = 0; i < arrayDimensions; i++ ) {
-					sb.Append( "[]" );
+				for( int i = ranks.Count - 1; i >= 0; i-- ) {
+					sb.Append( "[" );
+					sb.Append( ',', ranks[i] - 1 );
+					sb.Append( "]" );
 				}
 			}
 			else {

@@ -11,12 +11,12 @@ namespace DORRINIA.Core.Threading
         : IReaderWriterLock
     {
         /// <summary>
-        /// The public lock is the one callers wait on; the private lock guards the re-entry count.
+        /// The monitor callers wait on; it lets one thread in at a time and is re-entrant for it.
         /// </summary>
         private readonly object m_publicLock = new object();
-        private readonly object m_privateLock = new object();
         /// <summary>
-        /// Counts nested entries; the public monitor is held only while this is above zero.
+        /// Counts the owning thread's nested entries; only the thread that holds the monitor
+        /// changes it.
         /// </summary>
         private int m_count = 0;
 
@@ -96,28 +96,27 @@ namespace DORRINIA.Core.Threading
         }
 
         /// <summary>
-        /// Releases the public lock if it is currently held.
+        /// Releases the public lock if the calling thread holds it.
         /// </summary>
         public void Dispose()
         {
-            // Releases the monitor once whatever the count, and resets it to zero; Monitor.Exit
-            // throws if the calling thread is not the one that entered.
-            lock( m_privateLock )
+            // Every nested entry of the owning thread is released at once.
+            if( Monitor.IsEntered( m_publicLock ) )
             {
-                if( m_count > 0 )
+                while( m_count > 0 )
                 {
+                    m_count--;
                     Monitor.Exit( m_publicLock );
-                    m_count = 0;
                 }
             }
         }
 
         /// <summary>
-        /// Gets whether or not the lock is currently held.
+        /// Gets whether or not the calling thread holds the lock.
         /// </summary>
         public bool IsLockHeld
         {
-            get { lock( m_privateLock ) { return m_count > 0; } }
+            get { return Monitor.IsEntered( m_publicLock ); }
         }
 
         /// <summary>
@@ -125,19 +124,10 @@ namespace DORRINIA.Core.Threading
         /// </summary>
         public void EnterLock()
         {
-            // Waiting for the public monitor happens while the private lock is held, so a second
-            // thread blocks here and also stalls IsLockHeld and ExitLock for everyone until the
-            // first thread exits.
-            lock( m_privateLock )
-            {
-                // The monitor is entered only on the first entry; nested entries just increase the
-                // count, e.g. two enters and one exit still leave it held.
-                if( m_count == 0 )
-                {
-                    Monitor.Enter( m_publicLock );
-                }
-                m_count++;
-            }
+            // Nested entries by the owning thread just increase the count, e.g. two enters and
+            // one exit still leave it held.
+            Monitor.Enter( m_publicLock );
+            m_count++;
         }
 
         /// <summary>
@@ -146,21 +136,16 @@ namespace DORRINIA.Core.Threading
         /// </summary>
         public void ExitLock()
         {
-            lock( m_privateLock )
+            // Exiting more times than entering, or from a thread that does not hold the lock,
+            // throws, and the count never goes negative.
+            if( !Monitor.IsEntered( m_publicLock ) )
             {
-                // Exiting more times than entering throws, and the count never goes negative.
-                if( m_count == 0 )
-                {
-                    throw new SynchronizationLockException(
-                        "The exclusive lock is not currently held."
-                    );
-                }
-                m_count--;
-                if( m_count == 0 )
-                {
-                    Monitor.Exit( m_publicLock );
-                }
+                throw new SynchronizationLockException(
+                    "The exclusive lock is not currently held."
+                );
             }
+            m_count--;
+            Monitor.Exit( m_publicLock );
         }
 
         /// <summary>
@@ -179,17 +164,13 @@ namespace DORRINIA.Core.Threading
         /// </returns>
         public bool TryEnterLock( int millisecondsTimeout )
         {
-            lock( m_privateLock )
+            // The owning thread enters again at once; any other thread waits for it.
+            if( !Monitor.TryEnter( m_publicLock, millisecondsTimeout ) )
             {
-                // A nonzero count skips the wait and succeeds at once; the count does not record
-                // which thread entered.
-                if( m_count == 0 && !Monitor.TryEnter( m_publicLock, millisecondsTimeout ) )
-                {
-                    return false;
-                }
-                m_count++;
-                return true;
+                return false;
             }
+            m_count++;
+            return true;
         }
 
         /// <summary>
@@ -204,16 +185,13 @@ namespace DORRINIA.Core.Threading
         /// </returns>
         public bool TryEnterLock( TimeSpan timeout )
         {
-            lock( m_privateLock )
+            // Same rule as the millisecond overload, with the timeout given as a TimeSpan.
+            if( !Monitor.TryEnter( m_publicLock, timeout ) )
             {
-                // Same rule as the millisecond overload, with the timeout given as a TimeSpan.
-                if( m_count == 0 && !Monitor.TryEnter( m_publicLock, timeout ) )
-                {
-                    return false;
-                }
-                m_count++;
-                return true;
+                return false;
             }
+            m_count++;
+            return true;
         }
     }
 }
