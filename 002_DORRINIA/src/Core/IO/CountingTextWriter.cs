@@ -22,6 +22,8 @@ namespace DORRINIA.Core.IO
         {
             if (writer == null) throw new ArgumentNullException("writer");
             m_inner = writer;
+            // WriteLine writes the base writer's line ending, so it starts as the inner one.
+            base.NewLine = writer.NewLine;
         }
 
         protected override void Dispose(bool disposing)
@@ -75,6 +77,8 @@ namespace DORRINIA.Core.IO
         }
         public override void Write(string value)
         {
+            // Null writes nothing, as with any TextWriter.
+            if (value == null) return;
             // Counting happens before writing, but the total grows only after the write succeeds.
             int count = this.Encoding.GetByteCount(value);
             m_inner.Write(value);

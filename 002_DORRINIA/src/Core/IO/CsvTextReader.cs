@@ -65,7 +65,7 @@ namespace DORRINIA.Core.IO {
 
 		/// <summary>
 		/// Parses one record. It returns null only when the stream and the buffer are both
-		/// exhausted. An empty line yields an empty array, not null.
+		/// exhausted. An empty line yields one empty field, not null.
 		/// </summary>
 		string[] ReadLine( bool returnLine, out string line ) {
 			var values = new List<string>();
@@ -222,7 +222,9 @@ namespace DORRINIA.Core.IO {
 							sb.Clear();
 							break;
 						case '\n':
-							// this is a vanilla end of line
+							// this is a vanilla end of line; the line ends with an empty field,
+							// after a comma or on an empty line, as it does with CRLF endings
+							values.Add( string.Empty );
 							line = returnLine ? m_buffer.ToString( 0, m_bufferIndex ) : null;
 							m_buffer.Remove( 0, m_bufferIndex );
 							m_bufferIndex = 0;

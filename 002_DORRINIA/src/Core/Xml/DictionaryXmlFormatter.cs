@@ -24,7 +24,7 @@ namespace DORRINIA.Core.Xml {
 				Func<string, TKey> keyParser,
 				Func<TValue, string> valueFormatter,
 				Func<string, TValue> valueParser
-			) : this( rootElementName, itemElementsName, "values", "value", keyFormatter, keyParser, valueFormatter, valueParser ) {
+			) : this( rootElementName, itemElementsName, "key", "value", keyFormatter, keyParser, valueFormatter, valueParser ) {
 		}
 
 		public DictionaryXmlFormatter(
@@ -112,8 +112,8 @@ namespace DORRINIA.Core.Xml {
 
 							xmlWriter.WriteStartElement( ItemElementsName );
 
-							xmlWriter.WriteAttributeString( "key", itemKey );
-							xmlWriter.WriteAttributeString( "value", itemValue );
+							xmlWriter.WriteAttributeString( KeyAttributeName, itemKey );
+							xmlWriter.WriteAttributeString( ValueAttributeName, itemValue );
 
 							xmlWriter.WriteEndElement();
 						}
@@ -149,7 +149,7 @@ namespace DORRINIA.Core.Xml {
 
 				for( var i = 0; i < itemNodes.Count; i++ ) {
 					var itemElement = itemNodes[i];
-					var itemKeyAttribute = itemElement.Attributes[ "key" ];
+					var itemKeyAttribute = itemElement.Attributes[ KeyAttributeName ];
 					TKey itemKey;
 
 					if( itemKeyAttribute != null ) {
@@ -158,7 +158,7 @@ namespace DORRINIA.Core.Xml {
 						throw new XmlException( "The key attribute is missing." );
 					}
 
-					var itemValueAttribute = itemElement.Attributes[ "value" ];
+					var itemValueAttribute = itemElement.Attributes[ ValueAttributeName ];
 					TValue itemValue;
 
 					if( itemValueAttribute != null ) {
