@@ -412,8 +412,8 @@ namespace DORRINIA.LP.LayeredArch.Data {
 
 							// Columns whose names start with "__" (ordinal, culture-sensitive
 							// StartsWith) are treated as helper columns and skipped instead of
-							// causing a failure.
-							if (name.StartsWith("__")) {
+							// causing a failure, and so are the columns that the mapper drops.
+							if (name.StartsWith("__") || (m_dbFieldMapper != null && m_dbFieldMapper.MapField( name ) == null)) {
 								continue;
 							}
 

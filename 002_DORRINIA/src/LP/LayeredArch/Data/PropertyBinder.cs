@@ -203,7 +203,8 @@ namespace DORRINIA.LP.LayeredArch.Data {
 					propertyName = sourceName;
 				}
 				PropertyInfo property;
-				if( m_mappings.TryGetValue( propertyName, out property ) ) {
+				// A null from the mapper drops the column, so it binds to no property.
+				if( propertyName != null && m_mappings.TryGetValue( propertyName, out property ) ) {
 					// One converter is built per column, from the column's reported field type to
 					// the property type, and reused for every row.
 					var converter = new DynamicDataConverter( sourceType, property.PropertyType );
