@@ -10,9 +10,9 @@ using Xunit;
 
 namespace DORRINIA.Tests.Text {
 	public class LoggingTests {
-		private sealed class Logger : ILogger {
+		internal sealed class Logger : ILogger {
 			public readonly List<string> Lines = new List<string>();
-			public bool IsDebugEnabled { get { return false; } }
+			public bool IsDebugEnabled { get; set; }
 			public bool IsInfoEnabled { get { return true; } }
 			public bool IsWarnEnabled { get { return true; } }
 			public bool IsErrorEnabled { get { return true; } }

@@ -47,6 +47,12 @@ namespace DORRINIA.LP.LayeredArch.Data {
 			}
 
 			m_inner = new StringBuilder( command.CommandText );
+			// A copied builder goes on from the seed of the original, so generated names stay
+			// unique.
+			var builder = command as SqlCommandBuilder;
+			if( builder != null ) {
+				m_paramSeed = builder.m_paramSeed;
+			}
 			foreach( SqlParameter parameter in command.Parameters ) {
 				AddParameter( parameter );
 			}

@@ -314,13 +314,12 @@ namespace DORRINIA.LP.LayeredArch.Data.Ado {
 		public T ExecuteScalar<T>( SqlCommandBase command ) {
 			Object value = this.ExecuteScalarHelper( command );
 
-			// Convert the object into our native type
-			if ( value != null ) {
-				// An empty result also reaches here as null, and for a value type T the cast below
-				// then throws instead of returning default(T).
-				value = Helpers.DataConverter.Instance.ConvertValue<T>( value );
+			// A NULL or missing value gives default(T), for value types too.
+			if ( value == null ) {
+				return default( T );
 			}
-			var result = (T)value;
+			// Convert the object into our native type
+			var result = Helpers.DataConverter.Instance.ConvertValue<T>( value );
 
 			return result;
 		}

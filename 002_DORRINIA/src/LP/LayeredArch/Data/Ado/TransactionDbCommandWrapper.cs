@@ -199,10 +199,14 @@ namespace DORRINIA.LP.LayeredArch.Data.Ado {
 				// transaction's connection; a different string would run on the wrong database.
 				Boolean notNestingXAs = m_inner.Connection.ConnectionString.Equals( conn.ConnectionString, StringComparison.InvariantCulture );
 				if ( notNestingXAs ) {
+					IDbConnection ownConnection = m_inner.Connection;
 					m_inner.Transaction = trans2;
-					// The command's own connection is replaced, so the connection created for it
-					// is not the one the transaction uses.
 					m_inner.Connection = trans2.Connection;
+					// The command leaves the connection that was created and opened for it for the
+					// transaction's one, so that connection is closed here instead of leaking.
+					if ( !ReferenceEquals( ownConnection, trans2.Connection ) ) {
+						ownConnection.Close();
+					}
 				} else {
 					var msg = "The transaction cannot be shared accross multiple database connections.";
 					throw new TransactionException( msg );
