@@ -220,7 +220,7 @@ namespace DORRINIA.Tests.Data {
 		public void PagedReadCountsThenReadsThePage() {
 			m_server.OnText( text => text.Contains( "FROM People" ), cmd => new SqlResult( SqlResult.Table( new[] { "TotalCount" }, new object[] { 7 } ), SqlResult.Table( new[] { "__ROW", "Id", "Name" }, new object[] { 4L, 4, "dee" }, new object[] { 5L, 5, "eve" } ) ) );
 			var database = Database();
-			var page = database.GetPagedObjectResult( new SqlCommand( "SELECT Id, Name FROM People" ), new PagingInfo( 3, 2 ), new[] { new SortingInfo( "Id", true ) }, ConstructorBinder<PersonRecord>.AllFields );
+			var page = database.GetPagedObjectResult( new SqlCommand( "SELECT Id, Name FROM People" ), new PagingInfo( 3, 2 ), new[] { new SortingInfo( "Id", true ) }, ConstructorBinder<BinderTests.PersonRecord>.AllFields );
 			Assert.Equal( 7, page.TotalCount );
 			Assert.Equal( new[] { "dee", "eve" }, page.Objects.Select( p => p.Name ) );
 			Assert.Equal( new[] { 2, 3 }, new[] { page.PageNumber, page.PageSize } );
@@ -229,16 +229,6 @@ namespace DORRINIA.Tests.Data {
 			Assert.EndsWith( "WHERE __ROW BETWEEN @__RowStart AND @__RowEnd ORDER BY __ROW ASC", received.Text );
 			Assert.Equal( new object[] { 4, 6 }, new[] { received.Parameters["__RowStart"], received.Parameters["__RowEnd"] } );
 			Assert.Equal( m_server.Opens, m_server.Closes );
-		}
-
-		public class PersonRecord {
-			public PersonRecord( int id, string name ) {
-				Id = id;
-				Name = name;
-			}
-
-			public int Id { get; }
-			public string Name { get; }
 		}
 
 		[Fact]
