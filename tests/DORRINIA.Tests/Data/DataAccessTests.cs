@@ -306,7 +306,8 @@ namespace DORRINIA.Tests.Data {
 			var version = new RowVersion( 258UL );
 			Assert.Equal( new byte[] { 0, 0, 0, 0, 0, 0, 1, 2 }, version.GetBytes() );
 			Assert.Equal( 258UL, new RowVersion( version.GetBytes() ).ToUInt64() );
-			Assert.True( new RowVersion( 3UL ) > version == false && version > new RowVersion( 3UL ) );
+			Assert.True( version > new RowVersion( 3UL ) );
+			Assert.False( new RowVersion( 3UL ) > version );
 			Assert.Equal( version, new RowVersion( new byte[] { 0, 0, 0, 0, 0, 0, 1, 2 } ) );
 			Assert.Throws<ArgumentException>( () => new RowVersion( new byte[4] ) );
 
