@@ -29,6 +29,8 @@ namespace DORRINIA.Tests.Collections {
 			var generic = new GenericComparer<Person, int, string>( p => p.Age, ( a, b ) => a.CompareTo( b ), p => p.Name, string.CompareOrdinal );
 			Assert.Equal( new[] { "bo", "cy", "al" }, People.OrderBy( p => p, generic ).Select( p => p.Name ) );
 			Assert.True( generic.Compare( null, People[0] ) < 0 );
+			Assert.Equal( 0, generic.Compare( null, null ) );
+			Assert.Equal( 0, GenericComparer.Compare<Person, int, string>( null, null, p => p.Age, p => p.Name ) );
 			Assert.Equal( 0, new GenericComparer<Person, int>( p => p.Age, ( a, b ) => a.CompareTo( b ) ).Compare( null, null ) );
 			Assert.True( GenericComparer.Compare( People[0], People[2], p => p.Age, p => p.Name ) < 0 );
 

@@ -28,10 +28,6 @@ namespace DORRINIA.Core.Comparisons {
 			}
 		}
 
-		/// <summary>
-		/// Null handling lives in the one-key overload; when both items are null it returns 0 and
-		/// the next key selector is then called with null items.
-		/// </summary>
 		public static int Compare<TItem, T1, T2>( TItem x, TItem y, Func<TItem, T1> firstKeySelector, Func<TItem, T2> secondKeySelector )
 			where T1 : IComparable<T1>
 			where T2 : IComparable<T2> {
@@ -40,7 +36,7 @@ namespace DORRINIA.Core.Comparisons {
 			// Example: keys (Smith, 30) and (Smith, 25) tie on the first key, so the second
 			// decides and the result is positive.
 			retVal = Compare( x, y, firstKeySelector );
-			if( retVal == 0 ) {
+			if( retVal == 0 && x != null ) {
 				var a = secondKeySelector( x );
 				var b = secondKeySelector( y );
 				retVal = a.CompareTo( b );
@@ -67,7 +63,7 @@ namespace DORRINIA.Core.Comparisons {
 				firstKeySelector,
 				secondKeySelector
 			);
-			if( retVal == 0 ) {
+			if( retVal == 0 && x != null ) {
 				var a = thirdKeySelector( x );
 				var b = thirdKeySelector( y );
 				retVal = a.CompareTo( b );
@@ -98,7 +94,7 @@ namespace DORRINIA.Core.Comparisons {
 				secondKeySelector,
 				thirdKeySelector
 			);
-			if( retVal == 0 ) {
+			if( retVal == 0 && x != null ) {
 				var a = forthKeySelector( x );
 				var b = forthKeySelector( y );
 				retVal = a.CompareTo( b );
@@ -132,7 +128,7 @@ namespace DORRINIA.Core.Comparisons {
 				forthKeySelector
 			);
 
-			if( retVal == 0 ) {
+			if( retVal == 0 && x != null ) {
 				var a = fifthKeySelector( x );
 				var b = fifthKeySelector( y );
 				retVal = a.CompareTo( b );
@@ -180,7 +176,7 @@ namespace DORRINIA.Core.Comparisons {
 				firstComparer
 			);
 
-			if( retVal == 0 ) {
+			if( retVal == 0 && x != null ) {
 				var a = secondKeySelector( x );
 				var b = secondKeySelector( y );
 				retVal = secondComparer( a, b );
@@ -209,7 +205,7 @@ namespace DORRINIA.Core.Comparisons {
 				secondKeySelector,
 				secondComparer
 			);
-			if( retVal == 0 ) {
+			if( retVal == 0 && x != null ) {
 				var a = thirdKeySelector( x );
 				var b = thirdKeySelector( y );
 				retVal = thirdComparer( a, b );
@@ -244,7 +240,7 @@ namespace DORRINIA.Core.Comparisons {
 				thirdComparer
 			);
 
-			if( retVal == 0 ) {
+			if( retVal == 0 && x != null ) {
 				var a = forthKeySelector( x );
 				var b = forthKeySelector( y );
 				retVal = forthComparer( a, b );
@@ -281,7 +277,7 @@ namespace DORRINIA.Core.Comparisons {
 				forthKeySelector,
 				forthComparer
 			);
-			if( retVal == 0 ) {
+			if( retVal == 0 && x != null ) {
 				var a = fifthKeySelector( x );
 				var b = fifthKeySelector( y );
 				retVal = fifthComparer( a, b );
@@ -431,14 +427,10 @@ namespace DORRINIA.Core.Comparisons {
 			m_comparer = secondComparer;
 		}
 
-		/// <summary>
-		/// When both items are null the base returns 0, so the second key selector is still called
-		/// with null items.
-		/// </summary>
 		public override int Compare( TItem x, TItem y ) {
 			var retVal = base.Compare( x, y );
 
-			if( retVal == 0 ) {
+			if( retVal == 0 && x != null ) {
 				var a = m_keySelector( x );
 				var b = m_keySelector( y );
 				retVal = m_comparer( a, b );
@@ -475,7 +467,7 @@ namespace DORRINIA.Core.Comparisons {
 
 		public override int Compare( TItem x, TItem y ) {
 			var retVal = base.Compare( x, y );
-			if( retVal == 0 ) {
+			if( retVal == 0 && x != null ) {
 				var a = m_keySelector( x );
 				var b = m_keySelector( y );
 				retVal = m_comparer( a, b );
@@ -515,7 +507,7 @@ namespace DORRINIA.Core.Comparisons {
 		public override int Compare( TItem x, TItem y ) {
 			int retVal;
 			retVal = base.Compare( x, y );
-			if( retVal == 0 ) {
+			if( retVal == 0 && x != null ) {
 				var a = m_keySelector( x );
 				var b = m_keySelector( y );
 				retVal = m_comparer( a, b );
@@ -557,7 +549,7 @@ namespace DORRINIA.Core.Comparisons {
 		public override int Compare( TItem x, TItem y ) {
 			int retVal;
 			retVal = base.Compare( x, y );
-			if( retVal == 0 ) {
+			if( retVal == 0 && x != null ) {
 				var a = m_keySelector( x );
 				var b = m_keySelector( y );
 				retVal = m_comparer( a, b );
