@@ -124,6 +124,7 @@ namespace DORRINIA.Tests.Data {
 			var converter = DataConverter.Instance;
 			Assert.Null( converter.ConvertValue<int?>( DBNull.Value ) );
 			Assert.Throws<InvalidCastException>( () => converter.ConvertValue<int>( DBNull.Value ) );
+			Assert.Throws<InvalidCastException>( () => converter.ConvertValue<DateTime>( DBNull.Value ) );
 			Assert.Equal( new UtcDateTime( 2020, 1, 2 ), converter.ConvertValue<UtcDateTime>( new DateTime( 2020, 1, 2 ) ) );
 			Assert.Equal( new UtcDateTime( 2020, 1, 2 ), converter.ConvertValue<UtcDateTime?>( new DateTime( 2020, 1, 2 ) ) );
 			Assert.Equal( "<a/>", converter.ConvertValue<Xml>( "<a/>" ).Value );
@@ -165,6 +166,7 @@ namespace DORRINIA.Tests.Data {
 			var enforced = new PrefixDatabaseFieldMapper( "p_", true );
 			var dto = Bind( new PropertyBinder<PersonDto>.MatchedFieldsFactory( enforced ), Rows( "p_Id,p_Name:String,p_Age,other", new object[] { 1, "ann", 30, 9 } ) ).Single();
 			Assert.Equal( new object[] { 1, "ann", 30 }, new object[] { dto.Id, dto.Name, dto.Age } );
+			Assert.Equal( "dee", Bind( new PropertyBinder<PersonDto>.AllFieldsFactory( enforced ), Rows( "p_Id,p_Name:String,p_Age,other", new object[] { 4, "dee", 7, 9 } ) ).Single().Name );
 
 			var record = Bind( new ConstructorBinder<PersonRecord>.AllFieldsFactory( enforced ), Rows( "p_Id,zz,p_Name:String", new object[] { 2, 0, "bob" } ) ).Single();
 			Assert.Equal( "bob", record.Name );

@@ -84,7 +84,8 @@ namespace DORRINIA.LP.LayeredArch.Data {
 			#region IFactory<TObject> Members
 
 			/// <summary>
-			/// Every column must bind to a property, except columns whose names start with "__".
+			/// Every column must bind to a property, except columns whose names start with "__" and
+			/// columns that the mapper drops.
 			/// </summary>
 			public Converter<IDataRecord, TObject> Create( IDataRecord initDataRecord ) {
 				var localMappings = GetPropertyBindings( initDataRecord, m_dbFieldMapper );
@@ -117,10 +118,10 @@ namespace DORRINIA.LP.LayeredArch.Data {
 							// We allow some implicit mappings that the DAL doesn't know
 							// about so long as they are prefixed by two underscores.
 							string fieldName = dataRecord.GetName( i );
-							// A column named "__RowNum" is skipped, but "RowNum" with no matching
-							// property throws. The check runs per row, so an empty result set
-							// never reports it.
-							if( !fieldName.StartsWith( "__" ) ) {
+							// A column named "__RowNum" is skipped, and so is a column that the
+							// mapper drops, but "RowNum" with no matching property throws. The
+							// check runs per row, so an empty result set never reports it.
+							if( !fieldName.StartsWith( "__" ) && ( m_dbFieldMapper == null || m_dbFieldMapper.MapField( fieldName ) != null ) ) {
 								string msg =
 									"The field \"" +
 									fieldName +

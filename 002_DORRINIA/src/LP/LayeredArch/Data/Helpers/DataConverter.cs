@@ -34,8 +34,6 @@ namespace DORRINIA.LP.LayeredArch.Data.Helpers {
 		/// <exception cref="InvalidCastException">If the caller attempts to convert a <c>NULL</c> database value
 		/// into a <c>System.ValueType</c> object, such as an <see cref="Int32"/>.</exception>
 		public T ConvertValue<T>( Object value ) {
-			// A null result cast to a value type T throws here, matching the documented
-			// InvalidCastException.
 			var result = (T)this.ConvertValue( value, typeof( T ) );
 			return result;
 		}
@@ -56,8 +54,8 @@ namespace DORRINIA.LP.LayeredArch.Data.Helpers {
 
 			// Check for a NULL database value
 			if ( value == DBNull.Value || value == null ) {
-				// Only primitive targets reject NULL; a Nullable or reference target yields null.
-				if ( isPrimitiveType ) {
+				// A value type that isn't Nullable rejects NULL; a Nullable or reference target yields null.
+				if ( preferredType.IsValueType && Nullable.GetUnderlyingType( preferredType ) == null ) {
 					throw new InvalidCastException( string.Format( "Cannot cast NULL to {0}", preferredType.Name ) );
 				} else {
 					return null;
