@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using DORRINIA.Core.Data.Events;
 using DORRINIA.Core.Data.MsSql.Diagnostics;
+using DORRINIA.Core.Transactions;
 using DORRINIA.LP.LayeredArch.Data;
 using DORRINIA.LP.LayeredArch.Data.Ado;
 using DORRINIA.LP.LayeredArch.Data.Dto;
@@ -31,6 +32,7 @@ namespace DORRINIA.Tests.Data {
 				}
 				return new SqlResult( SqlResult.Table( new[] { Showplan }, new object[] { "<plan/>" } ), people );
 			} );
+			server.OnText( text => text.Contains( "EXEC Step" ), cmd => new SqlResult( SqlResult.Table( new[] { "__RowCount" }, new object[] { 1 } ) ) );
 			var logger = new LoggingTests.Logger { IsDebugEnabled = true };
 			var events = new List<DbCommandEventArgs>();
 			var counts = new List<long[]>();
@@ -57,6 +59,14 @@ namespace DORRINIA.Tests.Data {
 				var names = database.GetObjectReader( new SqlCommand( "SELECT Id, Name FROM People" ), r => r.GetString( 1 ) ).ToArray();
 				Assert.Equal( new[] { "ann", "bob" }, names );
 				Assert.Equal( 2, database.ExecuteNonQuery( new SqlCommand( "UPDATE People SET Name = Name FROM People" ) ) );
+#pragma warning disable 618
+				using( var transaction = new StatefulTransaction() ) {
+					database.ExecuteNonQuery( new SqlProcedure( "Step", transaction ) );
+					database.ExecuteNonQuery( new SqlProcedure( "Step", transaction ) );
+					transaction.Commit();
+				}
+#pragma warning restore 618
+				Assert.Equal( 1, server.Commits );
 			} finally {
 				DbCommandEventBroadcaster.Instance.CommandExecuted -= onCommand;
 				RecordCountBroadcaster.Instance.ReaderClosed -= onCount;

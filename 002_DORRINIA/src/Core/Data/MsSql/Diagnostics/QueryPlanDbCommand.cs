@@ -17,10 +17,10 @@ namespace DORRINIA.Core.Data.MsSql.Diagnostics
         private const string RowCountField = "__RowCount";
 
         /// <summary>
-        /// Every execution closes the connection together with the reader, and the behavior a
-        /// caller passes to ExecuteReader is ignored.
+        /// Executions that pass no behavior leave the connection open: the library opens and
+        /// closes its connections, and a caller's behavior to ExecuteReader is passed on.
         /// </summary>
-        private static readonly CommandBehavior CommandBehavior = CommandBehavior.CloseConnection;
+        private static readonly CommandBehavior CommandBehavior = CommandBehavior.Default;
 
         private readonly IDbCommand m_inner;
         private readonly Func<IDbCommand> m_commandFactory;
@@ -81,7 +81,7 @@ namespace DORRINIA.Core.Data.MsSql.Diagnostics
 
         IDataReader IDbCommand.ExecuteReader( CommandBehavior behavior )
         {
-            return ExecuteReader( CommandBehavior );
+            return ExecuteReader( behavior );
         }
 
         void IDbCommand.Prepare()
@@ -208,6 +208,7 @@ namespace DORRINIA.Core.Data.MsSql.Diagnostics
             }
 
             var cmd = m_commandFactory();
+            cmd.Connection = m_inner.Connection;
             cmd.CommandText = sql.ToString();
             cmd.CommandTimeout = m_inner.CommandTimeout;
             // Stored procedures are rewritten as an EXEC batch, so the copy always runs as text.
