@@ -142,6 +142,12 @@ namespace DORRINIA.Tests.Core {
 			Assert.Null( refused );
 			Assert.False( GenericTypeFactory.TryCreate( typeof( List<> ), new[] { typeof( int ), typeof( int ) }, out _ ) );
 			Assert.Throws<ArgumentException>( () => GenericTypeFactory.TryCreate( typeof( List<int> ), new[] { typeof( int ) }, out _ ) );
+			var arguments = new[] { typeof( long ), typeof( string ) };
+			Assert.True( GenericTypeFactory.TryCreate( typeof( Dictionary<,> ), arguments, out _ ) );
+			arguments[0] = typeof( string );
+			arguments[1] = typeof( long );
+			Assert.True( GenericTypeFactory.TryCreate( typeof( Dictionary<,> ), arguments, out var reordered ) );
+			Assert.Equal( typeof( Dictionary<string, long> ), reordered );
 
 			Assert.Equal( 5, NullableFactory.Create( typeof( int ), 5 ) );
 			Assert.Equal( 7L, NullableFactory.CreateConverter( typeof( long ) )( 7L ) );

@@ -83,9 +83,9 @@ namespace DORRINIA.Core.Reflection {
 
 			}
 
-			// The key holds the caller's array without copying it, so changing that array after
-			// this call would alter a key already stored in the cache.
-			var key = new TypeKey( genericTypeDefinition, genericTypeArguments );
+			// The key holds a copy of the caller's array, so a caller that refills its array
+			// afterwards leaves the keys already stored in the cache as they were.
+			var key = new TypeKey( genericTypeDefinition, (Type[])genericTypeArguments.Clone() );
 
 			// The dictionary is only read or written under this lock; CreateTypeOrNull also runs
 			// inside it, so a given key is built at most once.
