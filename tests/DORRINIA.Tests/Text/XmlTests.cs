@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -62,6 +63,14 @@ namespace DORRINIA.Tests.Text {
 			Assert.False( flag );
 			Assert.Equal( AttributeParseResult.InvalidFormat, element.TryParseAttribute( "big", out int big ) );
 			Assert.Equal( 0, big );
+			var culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo( "de-DE" );
+			try {
+				Assert.Equal( 1.5, element.ParseAttribute( "d", 0.0 ) );
+				Assert.Equal( 1.5m, element.ParseAttribute( "d", 0m ) );
+			} finally {
+				CultureInfo.CurrentCulture = culture;
+			}
 			Assert.Equal( new Guid( "00000000-0000-0000-0000-000000000001" ),
 				XElement.Parse( "<e g=\"00000000-0000-0000-0000-000000000001\"/>" ).ParseAttribute<Guid>( "g", Guid.TryParse, Guid.Empty ) );
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Linq;
 
 namespace DORRINIA.Core.Xml.Linq {
@@ -129,30 +130,43 @@ namespace DORRINIA.Core.Xml.Linq {
 
 		/// <SAME-AS cref="ParseAttribute{T}(XElement, XName, TryGetFunc{string, T}, T)" />
 		public static double ParseAttribute( this XElement element, XName attributeName, double defaultValue ) {
-			// double.TryParse uses the current culture's decimal separator; "1.5" may fail where
-			// the separator is a comma.
-			double value = element.ParseAttribute<double>( attributeName, double.TryParse, defaultValue );
+			// The value is read with the invariant culture, as XML writes it, so "1.5" is 1.5 also
+			// where the culture's decimal separator is a comma.
+			double value = element.ParseAttribute<double>( attributeName, TryParseInvariant, defaultValue );
 			return value;
 		}
 
 		/// <SAME-AS cref="TryParseAttribute{T}(XElement, XName, TryGetFunc{string, T},out T)" />
 		public static AttributeParseResult TryParseAttribute( this XElement element, XName attributeName, out double value ) {
-			AttributeParseResult result = element.TryParseAttribute<double>( attributeName, double.TryParse, out value );
+			AttributeParseResult result = element.TryParseAttribute<double>( attributeName, TryParseInvariant, out value );
 			return result;
 		}
 
 		/// <SAME-AS cref="ParseAttribute{T}(XElement, XName, TryGetFunc{string, T}, T)" />
 		public static decimal ParseAttribute( this XElement element, XName attributeName, decimal defaultValue ) {
-			// decimal.TryParse also uses the current culture, so results depend on the host
-			// locale.
-			decimal value = element.ParseAttribute<decimal>( attributeName, decimal.TryParse, defaultValue );
+			// Read with the invariant culture too, so results do not depend on the host locale.
+			decimal value = element.ParseAttribute<decimal>( attributeName, TryParseInvariant, defaultValue );
 			return value;
 		}
 
 		/// <SAME-AS cref="TryParseAttribute{T}(XElement, XName, TryGetFunc{string, T},out T)" />
 		public static AttributeParseResult TryParseAttribute( this XElement element, XName attributeName, out decimal value ) {
-			AttributeParseResult result = element.TryParseAttribute<decimal>( attributeName, decimal.TryParse, out value );
+			AttributeParseResult result = element.TryParseAttribute<decimal>( attributeName, TryParseInvariant, out value );
 			return result;
+		}
+
+		/// <summary>
+		/// Parses with the styles of double.TryParse( string, out double ) in the invariant culture.
+		/// </summary>
+		private static bool TryParseInvariant( string text, out double value ) {
+			return double.TryParse( text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value );
+		}
+
+		/// <summary>
+		/// Parses with the styles of decimal.TryParse( string, out decimal ) in the invariant culture.
+		/// </summary>
+		private static bool TryParseInvariant( string text, out decimal value ) {
+			return decimal.TryParse( text, NumberStyles.Number, CultureInfo.InvariantCulture, out value );
 		}
 	}
 }
