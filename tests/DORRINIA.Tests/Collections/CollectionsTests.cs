@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using DORRINIA.Core.Collections;
 using DORRINIA.Core.Collections.Concurrent;
 using DORRINIA.Core.Linq;
+using DORRINIA.Core.Threading;
 using DORRINIA.LP.Collections;
 using DORRINIA.LP.Collections.Hierarchy;
 using Xunit;
@@ -57,9 +58,45 @@ namespace DORRINIA.Tests.Collections {
 			var collection = new ThreadSafeCollection<int>();
 			Assert.True( collection.AddIfDoesNotExists( 5 ) );
 			Assert.False( collection.AddIfDoesNotExists( 5 ) );
-			using( var enumerator = new ThreadSafeEnumerator<int>( collection.ToList().GetEnumerator(), new DORRINIA.Core.Threading.ReaderWriterLockSlimAdapter( LockRecursionPolicy.NoRecursion ) ) ) {
+			using( var enumerator = new ThreadSafeEnumerator<int>( collection.ToList().GetEnumerator(), new ReaderWriterLockSlimAdapter( LockRecursionPolicy.NoRecursion ) ) ) {
 				Assert.True( enumerator.MoveNext() );
 				Assert.Equal( 5, enumerator.Current );
+			}
+		}
+
+		[Fact]
+		public void EnumeratorsWaitForAWriterThatHoldsTheLock() {
+			IReaderWriterLock rwLock = new ReaderWriterLockSlimAdapter( LockRecursionPolicy.SupportsRecursion );
+			var list = new ThreadSafeList<int>( new[] { 1 }, rwLock );
+			EnumeratesAfterTheWriter( rwLock, list, () => list.Add( 2 ) );
+			var set = new ThreadSafeHashSet<int>( new[] { 1 }, rwLock );
+			EnumeratesAfterTheWriter( rwLock, set, () => set.Add( 2 ) );
+			var queue = new ThreadSafeQueue<int>( new[] { 1 }, rwLock );
+			EnumeratesAfterTheWriter( rwLock, queue, () => queue.Enqueue( 2 ) );
+			var stack = new ThreadSafeStack<int>( new[] { 1 }, rwLock );
+			EnumeratesAfterTheWriter( rwLock, stack, () => stack.Push( 2 ) );
+			var collection = new ThreadSafeCollection<int>( new[] { 1 }, rwLock );
+			EnumeratesAfterTheWriter( rwLock, collection, () => collection.Add( 2 ) );
+			var dictionary = new ThreadSafeDictionary<int, int>( new Dictionary<int, int> { { 1, 1 } }, rwLock );
+			EnumeratesAfterTheWriter( rwLock, dictionary, () => dictionary.Add( 2, 2 ) );
+		}
+
+		private static void EnumeratesAfterTheWriter<T>( IReaderWriterLock rwLock, IEnumerable<T> items, Action add ) {
+			using( var held = new ManualResetEventSlim() ) {
+				var writer = Task.Run( () => {
+					rwLock.EnterWriteLock();
+					held.Set();
+					Thread.Sleep( 200 );
+					add();
+					rwLock.ExitWriteLock();
+				} );
+				held.Wait();
+				var count = 0;
+				foreach( var item in items ) {
+					count++;
+				}
+				Assert.Equal( 2, count );
+				writer.Wait();
 			}
 		}
 

@@ -224,7 +224,7 @@ namespace DORRINIA.LP.Collections
 
         public IEnumerator<T> GetEnumerator()
         {
-            return new ThreadSafeEnumerator<T>( m_inner.GetEnumerator(), m_lock );
+            return new ThreadSafeEnumerator<T>( m_inner, m_lock );
         }
 
         #endregion
@@ -233,7 +233,7 @@ namespace DORRINIA.LP.Collections
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return new ThreadSafeEnumerator<T>( m_inner.GetEnumerator(), m_lock );
+            return new ThreadSafeEnumerator<T>( m_inner, m_lock );
         }
 
         #endregion

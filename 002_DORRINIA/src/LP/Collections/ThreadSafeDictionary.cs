@@ -444,14 +444,12 @@ namespace DORRINIA.LP.Collections {
 		}
 		
 		public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator() {
-			// The enumerator is created before any lock is taken; ThreadSafeEnumerator receives
-			// m_lock to guard the iteration itself.
-			var innerEnumerator = m_inner.GetEnumerator();
-			return new ThreadSafeEnumerator<KeyValuePair<TKey, TValue>>( innerEnumerator, m_lock );
+			// ThreadSafeEnumerator takes m_lock before it creates the inner enumerator, and holds
+			// it to guard the iteration itself.
+			return new ThreadSafeEnumerator<KeyValuePair<TKey, TValue>>( m_inner, m_lock );
 		}
 		IEnumerator IEnumerable.GetEnumerator() {
-			var innerEnumerator = m_inner.GetEnumerator();
-			return new ThreadSafeEnumerator<KeyValuePair<TKey, TValue>>( innerEnumerator, m_lock );
+			return new ThreadSafeEnumerator<KeyValuePair<TKey, TValue>>( m_inner, m_lock );
 		}
 		
 		// --- EXTENSIONS ---

@@ -30,6 +30,19 @@ namespace DORRINIA.LP.Collections {
 			m_lock = readWriteLock;
 		}
 
+		/// <summary>
+		/// Takes the read lock before it asks the items for their enumerator, so no writer can
+		/// change them between the two and leave the enumerator out of date.
+		/// </summary>
+		internal ThreadSafeEnumerator( IEnumerable<T> items, IReaderWriterLock readWriteLock ) {
+			if ( readWriteLock == null ) {
+				throw new ArgumentNullException( "readWriteLock" );
+			}
+			readWriteLock.EnterReadLock();
+			m_lock = readWriteLock;
+			m_inner = items.GetEnumerator();
+		}
+
 		public T Current {
 			get {
 				// Checks m_inner rather than m_disposed because Dispose clears m_inner before

@@ -130,11 +130,11 @@ namespace DORRINIA.LP.Collections
 
 		public IEnumerator<T> GetEnumerator()
 		{
-			return new ThreadSafeEnumerator<T>(m_inner.GetEnumerator(), m_lock);
+			return new ThreadSafeEnumerator<T>(m_inner, m_lock);
 		}
 		IEnumerator IEnumerable.GetEnumerator()
 		{
-			return new ThreadSafeEnumerator<T>(m_inner.GetEnumerator(), m_lock);
+			return new ThreadSafeEnumerator<T>(m_inner, m_lock);
 		}
 
 		/// <summary>

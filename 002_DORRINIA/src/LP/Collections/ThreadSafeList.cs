@@ -182,14 +182,14 @@ namespace DORRINIA.LP.Collections
         /// </summary>
         public IEnumerator<T> GetEnumerator()
         {
-            return new ThreadSafeEnumerator<T>( m_inner.GetEnumerator(), m_lock );
+            return new ThreadSafeEnumerator<T>( m_inner, m_lock );
         }
         #endregion
 
         #region IEnumerables Members
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return new ThreadSafeEnumerator<T>( m_inner.GetEnumerator(), m_lock );
+            return new ThreadSafeEnumerator<T>( m_inner, m_lock );
         }
 
         #endregion

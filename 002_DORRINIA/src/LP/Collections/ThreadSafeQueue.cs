@@ -277,14 +277,14 @@ namespace DORRINIA.LP.Collections {
 		/// safety of the enumeration is maintained.
 		/// </para>
 		/// <para>
-		/// <b>NOTE:</b> calling this method will not result in the lock being
-		/// taken immediately. the lock will be entered upon
-		/// <see cref="IEnumerator{T}.MoveNext"/> is invoked the first time.
+		/// <b>NOTE:</b> calling this method takes the read lock at once, before
+		/// the actual <see cref="IEnumerator{T}"/> is made; it is released when
+		/// the returned enumerator is disposed.
 		/// </para>
 		/// </remarks>
 		public IEnumerator<T> GetEnumerator() {
 			return new ThreadSafeEnumerator<T>(
-				m_inner.GetEnumerator(),
+				m_inner,
 				m_lock
 			);
 		}
@@ -295,7 +295,7 @@ namespace DORRINIA.LP.Collections {
 
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
 			return new ThreadSafeEnumerator<T>(
-				m_inner.GetEnumerator(),
+				m_inner,
 				m_lock
 			);
 		}

@@ -146,11 +146,11 @@ namespace DORRINIA.LP.Collections
         /// </summary>
         public IEnumerator<T> GetEnumerator()
         {
-            return new ThreadSafeEnumerator<T>(m_inner.GetEnumerator(), m_lock);
+            return new ThreadSafeEnumerator<T>(m_inner, m_lock);
         }
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return new ThreadSafeEnumerator<T>(m_inner.GetEnumerator(), m_lock);
+            return new ThreadSafeEnumerator<T>(m_inner, m_lock);
         }
     }
 }
