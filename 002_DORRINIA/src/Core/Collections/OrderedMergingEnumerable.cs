@@ -205,7 +205,7 @@ namespace DORRINIA.Core.Collections {
 
 			public bool MoveNext() {
 				m_isEmpty = !m_inner.MoveNext();
-				return m_isEmpty;
+				return !m_isEmpty;
 			}
 
 			public void Reset() {

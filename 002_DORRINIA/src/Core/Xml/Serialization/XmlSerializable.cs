@@ -127,12 +127,13 @@ namespace DORRINIA.Core.Xml.Serialization
         }
 
         /// <summary>
-        /// Compares the wrapped value with obj as given, so two wrappers around equal values do not
-        /// compare equal; a null value throws here and in GetHashCode and ToString.
+        /// Compares the wrapped value with obj, or with obj's wrapped value when obj is a wrapper
+        /// too; a null value throws here and in GetHashCode and ToString.
         /// </summary>
         public override bool Equals( object obj )
         {
-            return m_value.Equals( obj );
+            var other = obj as XmlSerializable<T>;
+            return m_value.Equals( other != null ? other.m_value : obj );
         }
 
         public override int GetHashCode()

@@ -390,6 +390,9 @@ namespace DORRINIA.Core.Data.MsSql.Diagnostics
 				return;
 			}
 
+			// Leading plans are published first, when no other member has skipped them yet.
+			this.Initialize();
+
 			// Non-plan results met here are discarded unread; only plans are published.
 			while ( m_inner.NextResult() )
 			{

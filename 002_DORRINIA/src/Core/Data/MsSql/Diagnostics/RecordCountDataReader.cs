@@ -214,9 +214,11 @@ namespace DORRINIA.Core.Data.MsSql.Diagnostics {
 				return;
 			}
 
-			m_resultSetCounts.Add( m_currentCount );
+			// The final count goes into a copy, so a retry after a failed publish adds it once.
+			var recordCounts = new List<long>( m_resultSetCounts );
+			recordCounts.Add( m_currentCount );
 
-			var args = new RecordCountEventArgs( m_command, m_resultSetCounts );
+			var args = new RecordCountEventArgs( m_command, recordCounts );
 			m_publisher.Publish( this, args );
 
 			// Set after publishing, so a publisher that throws leaves the counts unpublished and a

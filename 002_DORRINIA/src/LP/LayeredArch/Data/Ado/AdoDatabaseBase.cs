@@ -81,9 +81,8 @@ namespace DORRINIA.LP.LayeredArch.Data.Ado {
 					IDbConnection conn = this.CreateConnection();
 					var dbCmd = new EventsDbCommandWrapper( conn.CreateCommand() );
 
-					if ( cmdProc.Schema != null ) {
-						// A null schema leaves the name unqualified; an empty schema would produce
-						// a name with a leading dot.
+					if ( !String.IsNullOrEmpty( cmdProc.Schema ) ) {
+						// A null or empty schema leaves the name unqualified.
 						dbCmd.CommandText = cmdProc.Schema + "." + cmdProc.Name;
 					} else {
 						dbCmd.CommandText = cmdProc.Name;

@@ -263,8 +263,10 @@ namespace DORRINIA.LP.LayeredArch.Data.Ado {
 		/// Raises the ExecutedNonQuery event
 		/// </summary>
 		protected virtual void OnExecutedNonQuery( EventArgs args ) {
-			if( m_executedNonQuery != null ) {
-				m_executedNonQuery( this, args );
+			// Read once, so a handler removed on another thread is not invoked as null.
+			var handler = m_executedNonQuery;
+			if( handler != null ) {
+				handler( this, args );
 			}
 		}
 
@@ -273,9 +275,10 @@ namespace DORRINIA.LP.LayeredArch.Data.Ado {
 		/// </summary>
 		protected virtual void OnExecutedScalar( EventArgs args )
 		{
-			if( m_executedScalar != null )
+			var handler = m_executedScalar;
+			if( handler != null )
 			{
-				m_executedScalar( this, args );
+				handler( this, args );
 			}
 		}
 
