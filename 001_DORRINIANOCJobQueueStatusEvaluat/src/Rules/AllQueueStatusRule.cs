@@ -29,7 +29,7 @@ namespace DORRINIA.NOC.JobQueueStatusEvaluator.Rules {
         }
 
         private RuleResult EvaluateRules( QueueStatus queue, StringWriter logger ) {
-            bool isHealthy = true;
+            bool isUnhealthy = true;
 
             for( var i = 0; i < m_rules.Length; i += 1 ) {
                 var rule = m_rules[i];
@@ -38,12 +38,12 @@ namespace DORRINIA.NOC.JobQueueStatusEvaluator.Rules {
                 // A single Healthy child makes the whole rule Healthy; NotApplicable children
                 // leave the result unchanged.
                 case RuleResult.Healthy:
-                    isHealthy = false;
+                    isUnhealthy = false;
                     break;
                 }
             }
 
-            if( isHealthy ) {
+            if( isUnhealthy ) {
                 return RuleResult.Unhealthy;
             }
             return RuleResult.Healthy;
