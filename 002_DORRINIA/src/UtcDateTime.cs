@@ -851,9 +851,7 @@ namespace DORRINIA {
 				if( value is UtcDateTime? ) {
 					UtcDateTime? udt = (UtcDateTime?)value;
 					dbType = DbType.DateTime;
-					// The cast to object is needed so that both branches of the conditional share
-					// a type (DBNull and DateTime).
-					dbValue = ( udt == null ) ? DBNull.Value : (object) udt.Value.ToDateTime();
+					dbValue = ( udt == null ) ? DBNull.Value : udt.Value.ToDateTime();
 					return;
 				}
 

@@ -60,7 +60,7 @@ namespace DORRINIA.Core.Collections {
 
 		IEnumerator<T> IEnumerable<T>.GetEnumerator() {
 			// Enumeration casts lazily, so a bad element throws only when it is reached.
-			return ((IEnumerable<TSrc>)m_inner).Cast<T>().GetEnumerator();
+			return m_inner.Cast<T>().GetEnumerator();
 		}
 
 		IEnumerator IEnumerable.GetEnumerator() {

@@ -18,8 +18,7 @@ namespace DORRINIA.Core.Collections {
 		public static IReadOnlySet<T> AsReadOnlySet<T>(this ISet<T> set) {
 			// The adaptor wraps the set rather than copying it, so later changes to the set remain
 			// visible through the view.
-			IReadOnlySet<T> castOverride = new ReadOnlySetAdaptor<T>(set);
-			return castOverride;
+			return new ReadOnlySetAdaptor<T>(set);
 		}
 
 		/// <summary>
@@ -31,10 +30,8 @@ namespace DORRINIA.Core.Collections {
 		/// <returns>An enumerable whose elements are of type <typeparamref name="T"/> that
 		/// is a read-only view of the original <paramref name="list"/>.</returns>
 		public static IReadOnlyList<T> AsReadOnlyList<T>(this IList<T> list) {
-			// The cast to IEnumerable picks the ReadOnlyList constructor that takes a sequence,
-			// the same one the array overload uses.
-			IReadOnlyList<T> castOverride = new ReadOnlyList<T>((IEnumerable<T>)list);
-			return castOverride;
+			// An IList only fits the ReadOnlyList constructor that takes a sequence, which copies it.
+			return new ReadOnlyList<T>(list);
 		}
 
 		/// <summary>
@@ -46,9 +43,8 @@ namespace DORRINIA.Core.Collections {
 		/// <returns>An enumerable whose elements are of type <typeparamref name="T"/> that
 		/// is a read-only view of the original <paramref name="items"/>.</returns>
 		public static IReadOnlyList<T> AsReadOnlyList<T>(this T[] items) {
-			// Arrays go straight to the sequence constructor; no cast is needed.
-			IReadOnlyList<T> castOverride = new ReadOnlyList<T>(items);
-			return castOverride;
+			// Arrays go to the params constructor, which wraps the array rather than copying it.
+			return new ReadOnlyList<T>(items);
 		}
 	}
 }

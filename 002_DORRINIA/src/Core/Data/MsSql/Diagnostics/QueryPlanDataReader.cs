@@ -106,7 +106,7 @@ namespace DORRINIA.Core.Data.MsSql.Diagnostics
 		{
 			this.ConsumeRemainingResults();
 
-			( m_inner as IDisposable ).Dispose();
+			m_inner.Dispose();
 			m_finializer();
 		}
 

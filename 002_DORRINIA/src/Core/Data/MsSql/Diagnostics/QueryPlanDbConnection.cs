@@ -68,8 +68,7 @@ namespace DORRINIA.Core.Data.MsSql.Diagnostics {
 
         void IDisposable.Dispose() {
             // Disposing the wrapper disposes the wrapped connection; the wrapper owns it.
-            var inner = (IDisposable)m_inner;
-            inner.Dispose();
+            m_inner.Dispose();
         }
     }
 }

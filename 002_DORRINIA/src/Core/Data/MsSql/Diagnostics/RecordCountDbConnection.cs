@@ -76,7 +76,7 @@ namespace DORRINIA.Core.Data.MsSql.Diagnostics
         /// </summary>
         void IDisposable.Dispose()
         {
-            ((IDisposable)m_inner).Dispose();
+            m_inner.Dispose();
         }
     }
 }

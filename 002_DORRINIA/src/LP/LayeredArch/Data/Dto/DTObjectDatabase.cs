@@ -105,7 +105,7 @@ namespace DORRINIA.LP.LayeredArch.Data.Dto {
 			// CloseConnection closes the connection when the reader is disposed, so nothing stays
 			// open after the first row is read.
 			CommandBehavior commandBehavior = CommandBehavior.SingleResult | CommandBehavior.SingleRow | CommandBehavior.CloseConnection;
-			using( IDataReader reader = ( ( IDatabase )m_database ).ExecuteReader( cmd, commandBehavior ) ) {
+			using( IDataReader reader = m_database.ExecuteReader( cmd, commandBehavior ) ) {
 				if( reader.Read() ) {
 					// The converter is built from the open reader so it can look at the columns
 					// before the first conversion.
@@ -339,19 +339,19 @@ namespace DORRINIA.LP.LayeredArch.Data.Dto {
 		/// can be used wherever an IDatabase is expected.
 		/// </summary>
 		public IDataReader ExecuteReader( SqlCommandBase command, CommandBehavior commandBehavior ) {
-			return ( ( IDatabase )m_database ).ExecuteReader( command, commandBehavior );
+			return m_database.ExecuteReader( command, commandBehavior );
 		}
 
 		public IDataReader ExecuteReader( SqlCommandBase command ) {
-			return ( ( IDatabase )m_database ).ExecuteReader( command );
+			return m_database.ExecuteReader( command );
 		}
 
 		public T ExecuteScalar<T>( SqlCommandBase command ) {
-			return ( ( IDatabase )m_database ).ExecuteScalar<T>( command );
+			return m_database.ExecuteScalar<T>( command );
 		}
 
 		public T ExecuteScalar<T>( SqlCommandBase command, T defaultValue ) {
-			return ( ( IDatabase )m_database ).ExecuteScalar( command, defaultValue );
+			return m_database.ExecuteScalar( command, defaultValue );
 		}
 
 		public int ExecuteNonQuery( SqlCommandBase command ) {

@@ -33,9 +33,7 @@ namespace DORRINIA.LP.LayeredArch.Data.Dto {
 
 				// Once the enumerator is returned, this method no longer closes the reader. The
 				// catch below only covers failures before that point.
-				IEnumerator<TObject> tempA =
-					new DataReaderConverterEnumerator<TObject>( dataReader, converter );
-				return tempA;
+				return new DataReaderConverterEnumerator<TObject>( dataReader, converter );
 			} catch {
 				// If there is a failure somewhere along the way we need to make
 				// sure we dispose of the data reader.
