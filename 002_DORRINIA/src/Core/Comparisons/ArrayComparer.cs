@@ -40,8 +40,8 @@ namespace DORRINIA.Core.Comparisons {
 			return AreEqual( first, second, ( xI, yI ) => xI.Equals( yI ) );
 		}
 
-		public static bool AreEqual<T>( T[] first, T[] second, IEqualityComparer<T> equalityComparier ) {
-			return AreEqual( first, second, equalityComparier.Equals );
+		public static bool AreEqual<T>( T[] first, T[] second, IEqualityComparer<T> equalityComparer ) {
+			return AreEqual( first, second, equalityComparer.Equals );
 		}
 	}
 }

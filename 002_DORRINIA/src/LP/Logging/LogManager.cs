@@ -120,7 +120,7 @@ namespace DORRINIA.LP.Logging {
 			// - this totally prevents repetitive attempts to initialize by
 			//   only attempting once - all explicit calls to TryInitialize
 			//   will prevent this from being triggered
-			if ( m_hasAttempedConfig == false ) {
+			if ( m_hasAttemptedConfig == false ) {
 				// only initialize if we haven't been initialized yet
 				if ( m_logManager == null && !m_isAttemptingConfig ) {
 					// Guards re-entry: if building the manager logs through this class, nested
@@ -161,7 +161,7 @@ namespace DORRINIA.LP.Logging {
 
 					} finally {
 						// only attempt one time - don't spam the configuration system
-						m_hasAttempedConfig = true;
+						m_hasAttemptedConfig = true;
 						m_isAttemptingConfig = false;
 					}
 				}
@@ -194,7 +194,7 @@ namespace DORRINIA.LP.Logging {
 		#endregion
 
 		private static readonly object m_lock = new object();
-		private static bool m_hasAttempedConfig = false;
+		private static bool m_hasAttemptedConfig = false;
 		private static bool m_isAttemptingConfig = false;
 		private static ILogManager m_logManager = null;
 		private static readonly List<EarlyLoggerAdapter> m_earlyLoggers = new List<EarlyLoggerAdapter>();

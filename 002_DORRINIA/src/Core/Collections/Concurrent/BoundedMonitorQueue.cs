@@ -17,14 +17,14 @@ namespace DORRINIA.Core.Collections.Concurrent {
 
 		bool m_disposed /*= false*/;
 
-		public BoundedMonitorQueue( int maximumSize, int initalCapacity ) {
+		public BoundedMonitorQueue( int maximumSize, int initialCapacity ) {
 			// Zero or negative sizes are rejected, so the queue always admits at least one item.
 			if( maximumSize < 1 ) {
 				throw new ArgumentOutOfRangeException( "maximumSize", "The maximum pool size cannot be less than zero." );
 			}
 
 			m_maximumSize = maximumSize;
-			m_queue = new Queue<T>( initalCapacity );
+			m_queue = new Queue<T>( initialCapacity );
 		}
 
 		/// <summary>

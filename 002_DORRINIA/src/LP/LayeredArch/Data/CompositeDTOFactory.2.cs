@@ -25,7 +25,7 @@ namespace DORRINIA.LP.LayeredArch.Data
 										IConverterFactory<IDataRecord, T5> fifthConverterFactory,
 										IConverterFactory<IDataRecord, T6> sixthConverterFactory,
 										IConverterFactory<IDataRecord, T7> seventhConverterFactory,
-										Func<T1, T2, T3, T4, T5, T6, T7, TCompositeDTO> consturctor )
+										Func<T1, T2, T3, T4, T5, T6, T7, TCompositeDTO> constructor )
 		{
 			if( firstConverterFactory == null ) { throw new ArgumentNullException( "firstConverterFactory" ); }
 			if( secondConverterFactory == null ) { throw new ArgumentNullException( "secondConverterFactory" ); }
@@ -35,7 +35,7 @@ namespace DORRINIA.LP.LayeredArch.Data
 			if( sixthConverterFactory == null ) { throw new ArgumentNullException( "sixthConverterFactory" ); }
 			if( seventhConverterFactory == null ) { throw new ArgumentNullException( "seventhConverterFactory" ); }
 			// The reported name is "constructor", not the spelling of the parameter.
-			if( consturctor == null ) { throw new ArgumentNullException( "constructor" ); }
+			if( constructor == null ) { throw new ArgumentNullException( "constructor" ); }
 
 			m_firstConverterFactory		= firstConverterFactory;
 			m_secondConverterFactory	= secondConverterFactory;
@@ -44,7 +44,7 @@ namespace DORRINIA.LP.LayeredArch.Data
 			m_fifthConverterFactory		= fifthConverterFactory;
 			m_sixthConverterFactory		= sixthConverterFactory;
 			m_seventhConverterFactory	= seventhConverterFactory;
-			m_constructor				= consturctor;
+			m_constructor				= constructor;
 		}
 
 		/// <summary>

@@ -21,7 +21,7 @@ namespace DORRINIA.LP.LayeredArch.Data {
 		public CompositeDTOFactoryBase(
 			IConverterFactory< IDataRecord, T1 > firstConverterFactory,
 			IConverterFactory< IDataRecord, T2 > secondConverterFactory,
-			Func< T1, T2, TCompositeDTO > consturctor
+			Func< T1, T2, TCompositeDTO > constructor
 		) {
 			if( firstConverterFactory == null ) {
 				throw new ArgumentNullException( "firstConverterFactory" );
@@ -31,12 +31,12 @@ namespace DORRINIA.LP.LayeredArch.Data {
 			}
 			// The message names "constructor" while the parameter is spelled otherwise, so the
 			// exception's parameter name differs from the signature.
-			if( consturctor == null ) {
+			if( constructor == null ) {
 				throw new ArgumentNullException( "constructor" );
 			}
 			m_firstConverterFactory = firstConverterFactory;
 			m_secondConverterFactory = secondConverterFactory;
-			m_constructor = consturctor;
+			m_constructor = constructor;
 		}
 
 		/// <summary>
@@ -93,7 +93,7 @@ namespace DORRINIA.LP.LayeredArch.Data {
 			IConverterFactory< IDataRecord, T1 > firstConverterFactory,
 			IConverterFactory< IDataRecord, T2 > secondConverterFactory,
 			IConverterFactory< IDataRecord, T3 > thirdConverterFactory,
-			Func< T1, T2, T3, TCompositeDTO > consturctor
+			Func< T1, T2, T3, TCompositeDTO > constructor
 		) {
 			if( firstConverterFactory == null ) {
 				throw new ArgumentNullException( "firstConverterFactory" );
@@ -104,13 +104,13 @@ namespace DORRINIA.LP.LayeredArch.Data {
 			if( thirdConverterFactory == null ) {
 				throw new ArgumentNullException( "thirdConverterFactory" );
 			}
-			if( consturctor == null ) {
+			if( constructor == null ) {
 				throw new ArgumentNullException( "constructor" );
 			}
 			m_firstConverterFactory = firstConverterFactory;
 			m_secondConverterFactory = secondConverterFactory;
 			m_thirdConverterFactory = thirdConverterFactory;
-			m_constructor = consturctor;
+			m_constructor = constructor;
 		}
 
 		/// <summary>
@@ -170,7 +170,7 @@ namespace DORRINIA.LP.LayeredArch.Data {
 			IConverterFactory< IDataRecord, T2 > secondConverterFactory,
 			IConverterFactory< IDataRecord, T3 > thirdConverterFactory,
 			IConverterFactory< IDataRecord, T4 > forthConverterFactory,
-			Func< T1, T2, T3, T4, TCompositeDTO > consturctor
+			Func< T1, T2, T3, T4, TCompositeDTO > constructor
 		) {
 			if( firstConverterFactory == null ) {
 				throw new ArgumentNullException( "firstConverterFactory" );
@@ -184,14 +184,14 @@ namespace DORRINIA.LP.LayeredArch.Data {
 			if( forthConverterFactory == null ) {
 				throw new ArgumentNullException( "forthConverterFactory" );
 			}
-			if( consturctor == null ) {
+			if( constructor == null ) {
 				throw new ArgumentNullException( "constructor" );
 			}
 			m_firstConverterFactory = firstConverterFactory;
 			m_secondConverterFactory = secondConverterFactory;
 			m_thirdConverterFactory = thirdConverterFactory;
 			m_forthConverterFactory = forthConverterFactory;
-			m_constructor = consturctor;
+			m_constructor = constructor;
 		}
 
 		/// <summary>
@@ -258,7 +258,7 @@ namespace DORRINIA.LP.LayeredArch.Data {
 			IConverterFactory< IDataRecord, T3 > thirdConverterFactory,
 			IConverterFactory< IDataRecord, T4 > forthConverterFactory,
 			IConverterFactory< IDataRecord, T5 > fifthConverterFactory,
-			Func< T1, T2, T3, T4, T5, TCompositeDTO > consturctor
+			Func< T1, T2, T3, T4, T5, TCompositeDTO > constructor
 		) {
 			if( firstConverterFactory == null ) {
 				throw new ArgumentNullException( "firstConverterFactory" );
@@ -275,7 +275,7 @@ namespace DORRINIA.LP.LayeredArch.Data {
 			if( fifthConverterFactory == null ) {
 				throw new ArgumentNullException( "fifthConverterFactory" );
 			}
-			if( consturctor == null ) {
+			if( constructor == null ) {
 				throw new ArgumentNullException( "constructor" );
 			}
 			m_firstConverterFactory = firstConverterFactory;
@@ -283,7 +283,7 @@ namespace DORRINIA.LP.LayeredArch.Data {
 			m_thirdConverterFactory = thirdConverterFactory;
 			m_forthConverterFactory = forthConverterFactory;
 			m_fifthConverterFactory = fifthConverterFactory;
-			m_constructor = consturctor;
+			m_constructor = constructor;
 		}
 
 		/// <summary>
@@ -355,7 +355,7 @@ namespace DORRINIA.LP.LayeredArch.Data {
 			IConverterFactory< IDataRecord, T4 > forthConverterFactory,
 			IConverterFactory< IDataRecord, T5 > fifthConverterFactory,
 			IConverterFactory< IDataRecord, T6 > sixthConverterFactory,
-			Func< T1, T2, T3, T4, T5, T6, TCompositeDTO > consturctor
+			Func< T1, T2, T3, T4, T5, T6, TCompositeDTO > constructor
 		) {
 			if( firstConverterFactory == null ) {
 				throw new ArgumentNullException( "firstConverterFactory" );
@@ -375,7 +375,7 @@ namespace DORRINIA.LP.LayeredArch.Data {
 			if( sixthConverterFactory == null ) {
 				throw new ArgumentNullException( "sixthConverterFactory" );
 			}
-			if( consturctor == null ) {
+			if( constructor == null ) {
 				throw new ArgumentNullException( "constructor" );
 			}
 			m_firstConverterFactory = firstConverterFactory;
@@ -384,7 +384,7 @@ namespace DORRINIA.LP.LayeredArch.Data {
 			m_forthConverterFactory = forthConverterFactory;
 			m_fifthConverterFactory = fifthConverterFactory;
 			m_sixthConverterFactory = sixthConverterFactory;
-			m_constructor = consturctor;
+			m_constructor = constructor;
 		}
 
 		/// <summary>

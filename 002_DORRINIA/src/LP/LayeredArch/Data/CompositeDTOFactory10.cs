@@ -31,7 +31,7 @@ namespace DORRINIA.LP.LayeredArch.Data
 										IConverterFactory<IDataRecord, T8> eighthConverterFactory,
 										IConverterFactory<IDataRecord, T9> ninthConverterFactory,
 										IConverterFactory<IDataRecord, T10> tenthConverterFactory,
-										Func<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, TCompositeDTO> consturctor )
+										Func<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, TCompositeDTO> constructor )
 		{
 			// Checks run in parameter order, so with several nulls the exception names the
 			// earliest one only.
@@ -47,7 +47,7 @@ namespace DORRINIA.LP.LayeredArch.Data
 			if( tenthConverterFactory == null ) { throw new ArgumentNullException( "tenthConverterFactory" ); }
 			// The reported parameter name is "constructor", which differs from the parameter's
 			// spelling.
-			if( consturctor == null ) { throw new ArgumentNullException( "constructor" ); }
+			if( constructor == null ) { throw new ArgumentNullException( "constructor" ); }
 
 			m_firstConverterFactory		= firstConverterFactory;
 			m_secondConverterFactory	= secondConverterFactory;
@@ -59,7 +59,7 @@ namespace DORRINIA.LP.LayeredArch.Data
 			m_eighthConverterFactory	= eighthConverterFactory;
 			m_ninthConverterFactory		= ninthConverterFactory;
 			m_tenthConverterFactory		= tenthConverterFactory;
-			m_constructor				= consturctor;
+			m_constructor				= constructor;
 		}
 
 		/// <summary>

@@ -27,7 +27,7 @@ namespace DORRINIA.LP.LayeredArch.Data
 										IConverterFactory<IDataRecord, T6> sixthConverterFactory,
 										IConverterFactory<IDataRecord, T7> seventhConverterFactory,
 										IConverterFactory<IDataRecord, T8> eighthConverterFactory,
-										Func<T1, T2, T3, T4, T5, T6, T7, T8, TCompositeDTO> consturctor )
+										Func<T1, T2, T3, T4, T5, T6, T7, T8, TCompositeDTO> constructor )
 		{
 			if( firstConverterFactory == null ) { throw new ArgumentNullException( "firstConverterFactory" ); }
 			if( secondConverterFactory == null ) { throw new ArgumentNullException( "secondConverterFactory" ); }
@@ -39,7 +39,7 @@ namespace DORRINIA.LP.LayeredArch.Data
 			if( eighthConverterFactory == null ) { throw new ArgumentNullException( "eighthConverterFactory" ); }
 			// The reported parameter name is "constructor", which differs from the parameter's
 			// spelling.
-			if( consturctor == null ) { throw new ArgumentNullException( "constructor" ); }
+			if( constructor == null ) { throw new ArgumentNullException( "constructor" ); }
 
 			m_firstConverterFactory		= firstConverterFactory;
 			m_secondConverterFactory	= secondConverterFactory;
@@ -49,7 +49,7 @@ namespace DORRINIA.LP.LayeredArch.Data
 			m_sixthConverterFactory		= sixthConverterFactory;
 			m_seventhConverterFactory	= seventhConverterFactory;
 			m_eighthConverterFactory	= eighthConverterFactory;
-			m_constructor				= consturctor;
+			m_constructor				= constructor;
 		}
 
 		/// <summary>

@@ -29,7 +29,7 @@ namespace DORRINIA.LP.LayeredArch.Data
 										IConverterFactory<IDataRecord, T7> seventhConverterFactory,
 										IConverterFactory<IDataRecord, T8> eighthConverterFactory,
 										IConverterFactory<IDataRecord, T9> ninthConverterFactory,
-										Func<T1, T2, T3, T4, T5, T6, T7, T8, T9, TCompositeDTO> consturctor )
+										Func<T1, T2, T3, T4, T5, T6, T7, T8, T9, TCompositeDTO> constructor )
 		{
 			// Checks run in parameter order, so with several nulls the exception names the first
 			// one only.
@@ -44,7 +44,7 @@ namespace DORRINIA.LP.LayeredArch.Data
 			if( ninthConverterFactory == null ) { throw new ArgumentNullException( "ninthConverterFactory" ); }
 			// The reported parameter name is "constructor", which differs from the parameter's
 			// spelling.
-			if( consturctor == null ) { throw new ArgumentNullException( "constructor" ); }
+			if( constructor == null ) { throw new ArgumentNullException( "constructor" ); }
 
 			m_firstConverterFactory		= firstConverterFactory;
 			m_secondConverterFactory	= secondConverterFactory;
@@ -55,7 +55,7 @@ namespace DORRINIA.LP.LayeredArch.Data
 			m_seventhConverterFactory	= seventhConverterFactory;
 			m_eighthConverterFactory	= eighthConverterFactory;
 			m_ninthConverterFactory		= ninthConverterFactory;
-			m_constructor				= consturctor;
+			m_constructor				= constructor;
 		}
 
 		/// <summary>

@@ -65,12 +65,12 @@ namespace DORRINIA.LP.LayeredArch.Data {
 		/// </summary>
 		/// <param name="initDataRecord">Data record used to create the mappings.</param>
 		/// <param name="dbFieldMapper">Mapper used to map column names from the database to constructor parameters</param>
-		/// <param name="requireAllFeilds">Indicates if all database fields must map to properties 
+		/// <param name="requireAllFields">Indicates if all database fields must map to properties 
 		/// in order to map the constructor.</param>
 		/// <param name="constructorInfo">The constructor that should be used.</param>
 		/// <param name="parameterCount">The number of parameters in the selected constructor.</param>
 		/// <param name="fieldMappings">The field mappings that should be utilized when binding a data record.</param>
-		private static void MapConstructor(IDataRecord initDataRecord, IDatabaseFieldMapper dbFieldMapper, bool requireAllFeilds, out ConstructorInfo constructorInfo, out int parameterCount, out FieldMappingInfo[] fieldMappings ) {
+		private static void MapConstructor(IDataRecord initDataRecord, IDatabaseFieldMapper dbFieldMapper, bool requireAllFields, out ConstructorInfo constructorInfo, out int parameterCount, out FieldMappingInfo[] fieldMappings ) {
 			//first try to get exact binding for all fieldnames
 			int fieldCount = initDataRecord.FieldCount;
 			string msg = string.Empty;
@@ -94,7 +94,7 @@ namespace DORRINIA.LP.LayeredArch.Data {
 
 				//if there is a 1:1 mapping with an available constructor we can go ahead and
 				//return it
-				FieldMappingInfo[] mappings = TryMapConstructorFields( initDataRecord, dbFieldMapper, fieldCount, constructor, requireAllFeilds, out msg );
+				FieldMappingInfo[] mappings = TryMapConstructorFields( initDataRecord, dbFieldMapper, fieldCount, constructor, requireAllFields, out msg );
 				if(mappings != null) {
 					// A non-null mapping only says the fields could be placed. A constructor still
 					// fails if a parameter got no field or two fields (for example two columns
@@ -130,11 +130,11 @@ namespace DORRINIA.LP.LayeredArch.Data {
 		/// <param name="dbFieldMapper">Mapper used to map column names from the database to constructor parameters</param>
 		/// <param name="fieldCount">The number of fields on the data record.</param>
 		/// <param name="constructor">The constructor to retrieve mappings for.</param>
-		/// <param name="requireAllFeilds">Indicates if all database fields must map to properties 
+		/// <param name="requireAllFields">Indicates if all database fields must map to properties 
 		/// in order to map the constructor.</param>
 		/// <param name="msg">If unsuccessful, an error message describing the failure to find a constructor.</param>
 		/// <returns></returns>
-		private static FieldMappingInfo[] TryMapConstructorFields( IDataRecord initDataRecord, IDatabaseFieldMapper dbFieldMapper, int fieldCount, ConstructorRecord constructor, bool requireAllFeilds, out string msg ) {
+		private static FieldMappingInfo[] TryMapConstructorFields( IDataRecord initDataRecord, IDatabaseFieldMapper dbFieldMapper, int fieldCount, ConstructorRecord constructor, bool requireAllFields, out string msg ) {
 			// Indexed by column ordinal, with one slot per field. A slot stays null when the
 			// column maps to no parameter, and the binding delegates skip or reject the column
 			// based on that null.
@@ -189,7 +189,7 @@ namespace DORRINIA.LP.LayeredArch.Data {
 					// A "__ROW" column (any casing under the current culture) is tolerated even
 					// when all fields are required. The per-row check in AllFieldsFactory instead
 					// skips any name starting with "__".
-					if (requireAllFeilds && !sqlName.Equals( "__ROW", StringComparison.CurrentCultureIgnoreCase )) {
+					if (requireAllFields && !sqlName.Equals( "__ROW", StringComparison.CurrentCultureIgnoreCase )) {
 						msg = " No corresponding property could be found for field \""
 							+ sqlName
 							+ "\".";

@@ -22,11 +22,11 @@ namespace DORRINIA.Core.Data.MsSql.Diagnostics
 		/// The finalizer runs after the inner reader is closed or disposed, once per call to Close
 		/// or Dispose.
 		/// </summary>
-		internal QueryPlanDataReader( IDataReader inner, IQueryPlanPublisher publisher, Action finializer )
+		internal QueryPlanDataReader( IDataReader inner, IQueryPlanPublisher publisher, Action finalizer )
 		{
 			m_inner = inner;
 			m_publisher = publisher;
-			m_finializer = finializer;
+			m_finalizer = finalizer;
 		}
 
 		#region IDataReader Members
@@ -70,7 +70,7 @@ namespace DORRINIA.Core.Data.MsSql.Diagnostics
 
 			m_inner.Close();
 			// Close and Dispose each run the finalizer, so calling both runs it twice.
-			m_finializer();
+			m_finalizer();
 		}
 
 		DataTable IDataReader.GetSchemaTable()
@@ -107,7 +107,7 @@ namespace DORRINIA.Core.Data.MsSql.Diagnostics
 			this.ConsumeRemainingResults();
 
 			m_inner.Dispose();
-			m_finializer();
+			m_finalizer();
 		}
 
 		#endregion
@@ -435,7 +435,7 @@ namespace DORRINIA.Core.Data.MsSql.Diagnostics
 
 		private readonly IDataReader m_inner;
 		private readonly IQueryPlanPublisher m_publisher;
-		private readonly Action m_finializer;
+		private readonly Action m_finalizer;
 		private bool m_isInit = false;
 		#endregion
 	}

@@ -192,19 +192,19 @@ namespace DORRINIA.LP.LayeredArch.Data.Ado {
 				// our commands may not atomically act within the context of the transaction and the connection
 				// they are attached to. Some database systems may hang indefinitely if we interleave our commands
 				// across connections you would create in your own code.
-				var trans2 = (IDbTransaction)dbTrans;
-				IDbConnection conn = trans2.Connection;
+				var transaction = (IDbTransaction)dbTrans;
+				IDbConnection conn = transaction.Connection;
 
 				// Connection strings must match exactly, because the command is moved onto the
 				// transaction's connection; a different string would run on the wrong database.
 				Boolean notNestingXAs = m_inner.Connection.ConnectionString.Equals( conn.ConnectionString, StringComparison.InvariantCulture );
 				if ( notNestingXAs ) {
 					IDbConnection ownConnection = m_inner.Connection;
-					m_inner.Transaction = trans2;
-					m_inner.Connection = trans2.Connection;
+					m_inner.Transaction = transaction;
+					m_inner.Connection = transaction.Connection;
 					// The command leaves the connection that was created and opened for it for the
 					// transaction's one, so that connection is closed here instead of leaking.
-					if ( !ReferenceEquals( ownConnection, trans2.Connection ) ) {
+					if ( !ReferenceEquals( ownConnection, transaction.Connection ) ) {
 						ownConnection.Close();
 					}
 				} else {

@@ -35,9 +35,9 @@ namespace DORRINIA.LP.LayeredArch.Data.MsSql.Extensions {
 			{
 				// Unwrap first, because the SqlParameterCollection only accepts SqlParameter
 				// values. Other values are passed through unchanged.
-				var mySqlDataParameter = value as MsSqlDbDataParameter;
-				if( mySqlDataParameter != null ) {
-					value = mySqlDataParameter.Inner;
+				var msSqlDataParameter = value as MsSqlDbDataParameter;
+				if( msSqlDataParameter != null ) {
+					value = msSqlDataParameter.Inner;
 				}
 
 				( (IDataParameterCollection)m_inner )[ parameterName ] = value;
